@@ -1135,11 +1135,6 @@ namespace SDRSharp.RDSDataLogger
                 if (isBitSet(_rdsFrame.GroupB, 0)) julianDate += 32768;
                 if (isBitSet(_rdsFrame.GroupB, 1)) julianDate += 65536;
 
-                if (isBitSet(_rdsFrame.GroupD, 5))
-                    julianDate = julianDate - minutesUTC;
-                else
-                    julianDate = julianDate + minutesUTC;
-
                 // The day number is a Modified Julian Day built from 17 bits: bits 15..1 of
                 // GroupC, plus bit 0 of GroupB as 32768 and bit 1 as 65536. Values outside
                 // 1..99999 are dropped without touching the display.
@@ -1193,8 +1188,8 @@ namespace SDRSharp.RDSDataLogger
             // ECC
             if (BLK.Text == "1A")
             {
-                // ECC is taken only from variant 0, where bits 13..11 of GroupC are all clear.
-                if ((!isBitSet(_rdsFrame.GroupC, 11) && !isBitSet(_rdsFrame.GroupC, 12) && (!isBitSet(_rdsFrame.GroupC, 13))))
+                // ECC is taken only from variant 0, where bits 14..12 of GroupC are all clear.
+                if ((!isBitSet(_rdsFrame.GroupC, 12) && !isBitSet(_rdsFrame.GroupC, 13) && (!isBitSet(_rdsFrame.GroupC, 14))))
                 {
                     hexTemp = String.Format("{0:X}", (_rdsFrame.GroupC & 0xFFF));
                     // "{0:X}" does not pad, so a two-character result means the value is between
