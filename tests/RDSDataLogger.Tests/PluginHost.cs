@@ -21,12 +21,12 @@ namespace RDSDataLogger.Tests
         public readonly Tuner Tuner = new Tuner();
         private readonly Form _form = new Form();
         private readonly string _oldDirectory = Environment.CurrentDirectory;
+        private readonly string _folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
 
         public PluginHost()
         {
-            string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
-            Directory.CreateDirectory(Path.Combine(folder, Data));
-            Environment.CurrentDirectory = folder;
+            Directory.CreateDirectory(Path.Combine(_folder, Data));
+            Environment.CurrentDirectory = _folder;
         }
 
         public PluginHost Start(params string[] stations)
@@ -99,6 +99,7 @@ namespace RDSDataLogger.Tests
             _form.Close();
             _form.Dispose();
             Environment.CurrentDirectory = _oldDirectory;
+            Directory.Delete(_folder, true);
         }
     }
 }
