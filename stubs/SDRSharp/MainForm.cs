@@ -9,7 +9,7 @@ namespace SDRSharp
     {
         private readonly Tuner _tuner;
         private readonly Label _statusLine = new Label { Dock = DockStyle.Top, Height = 40 };
-        private readonly TextBox _frequencyBox = new TextBox { Dock = DockStyle.Top, Name = "frequencyBox" };
+        private readonly TextBox _frequencyBox = new TextBox { Dock = DockStyle.Top };
         private readonly Timer _rdsTimer = new Timer { Interval = 90 };
 
         public MainForm(Tuner tuner, ISharpPlugin plugin)
