@@ -2121,7 +2121,8 @@ namespace SDRSharp.RDSDataLogger
 
             calculateAndSetStartScanCenter();
 
-
+            // clear the RDS data of the station heard before the scan, as getNextFrequency does
+            _rdsSDRSharpResetTimer.Enabled = true;
         }
 
         void logCurrentSDRSharpFrequency()

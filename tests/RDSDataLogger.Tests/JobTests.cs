@@ -147,7 +147,9 @@ namespace RDSDataLogger.Tests
         {
             using (PluginHost host = new PluginHost())
             {
-                host.Start("87600000,C201,0548,5388,5241");
+                host.Start("87600000,C201,0548,5388,5241", "88000000,C3A2,0548,5388,5241");
+                host.Tuner.SetFrequency(88000000, false);
+                host.WaitFor(() => host.Text("labelPI") == "C3A2 Locked", play: true);
                 host.Type("textSweepWait", "1");
                 host.Type("textScanTo", "87700000");
                 host.Click("applySettings");
