@@ -1188,12 +1188,13 @@ namespace SDRSharp.RDSDataLogger
             // ECC
             if (BLK.Text == "1A")
             {
-                // ECC is taken only from variant 0, where bits 14..12 of GroupC are all clear.
+                // ECC is taken only from variant 0, where bits 14..12 of GroupC are all clear. It is
+                // the low byte of GroupC, below the paging bits 11..8.
                 if ((!isBitSet(_rdsFrame.GroupC, 12) && !isBitSet(_rdsFrame.GroupC, 13) && (!isBitSet(_rdsFrame.GroupC, 14))))
                 {
-                    hexTemp = String.Format("{0:X}", (_rdsFrame.GroupC & 0xFFF));
+                    hexTemp = String.Format("{0:X}", (_rdsFrame.GroupC & 0xFF));
                     // "{0:X}" does not pad, so a two-character result means the value is between
-                    // 0x10 and 0xFF. Shorter or longer codes are ignored.
+                    // 0x10 and 0xFF. Shorter codes are ignored.
                     if (hexTemp.Length == 2)
                         addEcc(hexTemp);
                 }
@@ -1281,20 +1282,25 @@ namespace SDRSharp.RDSDataLogger
 
             var readFile = new StreamReader(dataDir + memsFileName);
 
-            while ((readLine = readFile.ReadLine()) != null)
+            try
             {
-
-                // Blank lines are skipped here, unlike the locals file.
-                if (!readLine.Trim().Equals(""))
+                while ((readLine = readFile.ReadLine()) != null)
                 {
-                    memFreqs[memFreqsMax] = Convert.ToInt64(readLine);
-                    memFreqsMax++;
-                    memFreqPtr = 0;
 
+                    // Blank lines are skipped here, unlike the locals file.
+                    if (!readLine.Trim().Equals(""))
+                    {
+                        memFreqs[memFreqsMax] = Convert.ToInt64(readLine);
+                        memFreqsMax++;
+                        memFreqPtr = 0;
+
+                    }
                 }
             }
-
-            readFile.Close();
+            finally
+            {
+                readFile.Close();
+            }
 
         }
 
@@ -1311,13 +1317,18 @@ namespace SDRSharp.RDSDataLogger
 
             var readFile = new StreamReader(dataDir + localsFileName);
 
-            while ((readLine = readFile.ReadLine()) != null)
+            try
             {
-                skipFreqs[skipFreqsMax] = Convert.ToInt64(readLine);
-                skipFreqsMax++;
+                while ((readLine = readFile.ReadLine()) != null)
+                {
+                    skipFreqs[skipFreqsMax] = Convert.ToInt64(readLine);
+                    skipFreqsMax++;
+                }
             }
-
-            readFile.Close();
+            finally
+            {
+                readFile.Close();
+            }
 
             status.Text = "Loaded " + skipFreqsMax.ToString() + " Local Frequencies";
         }
@@ -1342,14 +1353,17 @@ namespace SDRSharp.RDSDataLogger
             try
             {
                 _scannerTimer.AutoReset = true;
+                _scannerTimer.SynchronizingObject = this;
                 _scannerTimer.Enabled = false;
                 _scannerTimer.Elapsed += ScannerTimerEvent;
 
                 _rdsTimeoutTimer.AutoReset = true;
+                _rdsTimeoutTimer.SynchronizingObject = this;
                 _rdsTimeoutTimer.Enabled = true;
                 _rdsTimeoutTimer.Elapsed += RDSTimeoutTimerEvent;
 
                 _rdsSDRSharpResetTimer.AutoReset = true;
+                _rdsSDRSharpResetTimer.SynchronizingObject = this;
                 _rdsSDRSharpResetTimer.Enabled = false;
                 _rdsSDRSharpResetTimer.Elapsed += SDRSharpRDSResetTimerEvent;
 

@@ -25,6 +25,8 @@ namespace RDSDataLogger.Tests
 
         public PluginHost()
         {
+            // As in a Windows debug run: a control touched off its own thread throws.
+            Control.CheckForIllegalCrossThreadCalls = true;
             Directory.CreateDirectory(Path.Combine(_folder, Data));
             Environment.CurrentDirectory = _folder;
         }
