@@ -1118,19 +1118,16 @@ namespace SDRSharp.RDSDataLogger
             // clock and time
             if (BLK.Text == "4A")
             {
-                int minutesOffset;
                 int hoursUTC;
                 int julianDate;
-                int localOffset;
                 int minutesUTC;
 
-                minutesOffset = (_rdsFrame.GroupD & 0xFC0) >> 6;
+                minutesUTC = (_rdsFrame.GroupD & 0xFC0) >> 6;
                 // The hour is five bits: bits 15..12 of GroupD, plus 16 when bit 0 of GroupC is
                 // set.
                 hoursUTC = ((_rdsFrame.GroupD & 0xF000) >> 12);
                 //Add 16 for negative offsets
                 if (isBitSet(_rdsFrame.GroupC, 0)) hoursUTC += 16;
-                minutesUTC = (_rdsFrame.GroupD & 0x1F);
                 julianDate = (_rdsFrame.GroupC >> 1);
                 if (isBitSet(_rdsFrame.GroupB, 0)) julianDate += 32768;
                 if (isBitSet(_rdsFrame.GroupB, 1)) julianDate += 65536;
@@ -1163,10 +1160,10 @@ namespace SDRSharp.RDSDataLogger
                     julianY = julianY + 1900;
 
                     // The time is shown only when every field is in range. The displayed minute
-                    // comes from minutesOffset (bits 11..6 of GroupD) and the hour from hoursUTC.
-                    if ((minutesOffset >= 0) && (minutesOffset <= 59) && (hoursUTC >= 0) && (hoursUTC <= 23) && (julianD >= 0) && (julianD <= 31) && (julianM <= 12) && (julianM >= 0) && (julianY >= 1900))
+                    // comes from minutesUTC (bits 11..6 of GroupD) and the hour from hoursUTC.
+                    if ((minutesUTC >= 0) && (minutesUTC <= 59) && (hoursUTC >= 0) && (hoursUTC <= 23) && (julianD >= 0) && (julianD <= 31) && (julianM <= 12) && (julianM >= 0) && (julianY >= 1900))
                     {
-                            labelDT.Text = julianD.ToString().PadLeft(2, '0') + "/" + julianM.ToString().PadLeft(2, '0') + "/" + julianY.ToString() + " " + hoursUTC.ToString().PadLeft(2, '0') + ":" + minutesOffset.ToString().PadLeft(2, '0') + " UTC";
+                            labelDT.Text = julianD.ToString().PadLeft(2, '0') + "/" + julianM.ToString().PadLeft(2, '0') + "/" + julianY.ToString() + " " + hoursUTC.ToString().PadLeft(2, '0') + ":" + minutesUTC.ToString().PadLeft(2, '0') + " UTC";
                             _rdsFlagTime = true;
                     }
 
