@@ -1082,8 +1082,8 @@ namespace SDRSharp.RDSDataLogger
             // exact form.
             hexTemp = String.Format("{0:X}", (_rdsFrame.GroupB >> 12));
 
-            int A0 = (_rdsFrame.GroupB >> 11) & 1;
-            if (A0 == 0)
+            int versionCode = (_rdsFrame.GroupB >> 11) & 1;
+            if (versionCode == 0)
                 BLK.Text = hexTemp + "A";
             else
                 BLK.Text = hexTemp + "B";
