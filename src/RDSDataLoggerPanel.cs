@@ -37,13 +37,13 @@ namespace SDRSharp.RDSDataLogger
         private bool _pluginActive = false;
     
         //data container
-        private string[,] _detectedPI = new string [100,2];
+        private string[,] _detectedPI = new string [maxPIarray,2];
         /// <summary>
         /// These are fixed-size tallies: column 0 is the value, column 1 is its count as a string,
         /// and null marks a free slot.
         /// </summary>
-        private string[,] _detectedAF = new string [25,2];
-        private string[,] _detectedEcc = new string[30, 2];
+        private string[,] _detectedAF = new string [maxAFarray,2];
+        private string[,] _detectedEcc = new string[maxEccarray, 2];
         private const int maxPIarray = 100;
         private const int maxAFarray = 25;
         private const int maxEccarray = 30;
