@@ -1761,10 +1761,9 @@ namespace SDRSharp.RDSDataLogger
         /// </summary>
         private string getOccuringEcc(string currentEccFind)
         {
-            int AFcount;
+            int ECCcount;
             Boolean eccFound = false;
             Boolean foundEcc = false;
-            int afCount = 1;
             _currentEcc = "";
 
 
@@ -1774,10 +1773,10 @@ namespace SDRSharp.RDSDataLogger
             {
                 if ((_detectedEcc[tempLoop, 0] != null) && (_detectedEcc[tempLoop, 0].Equals(currentEccFind)))
                 {
-                    AFcount = Int32.Parse(_detectedEcc[tempLoop, 1]);
-                    if (AFcount < 9000)
+                    ECCcount = Int32.Parse(_detectedEcc[tempLoop, 1]);
+                    if (ECCcount < 9000)
                     {
-                        _detectedEcc[tempLoop, 1] = (AFcount + 1).ToString();
+                        _detectedEcc[tempLoop, 1] = (ECCcount + 1).ToString();
                     }
                     eccFound = true;
                     tempLoop = maxEccarray;
@@ -1804,19 +1803,18 @@ namespace SDRSharp.RDSDataLogger
             {
                 if ((_detectedEcc[tempLoop, 0] != null))
                 {
-                    AFcount = Int32.Parse(_detectedEcc[tempLoop, 1]);
-                    if (AFcount < 1)
+                    ECCcount = Int32.Parse(_detectedEcc[tempLoop, 1]);
+                    if (ECCcount < 1)
                     {
                         _detectedEcc[tempLoop, 0] = null;
                         _detectedEcc[tempLoop, 1] = null;
                     }
                     else
                     {
-                        if (AFcount > 2)
+                        if (ECCcount > 2)
                         {
                             _currentEcc = _detectedEcc[tempLoop, 0];
                             foundEcc = true;
-                            afCount++;
                         }
                     }
 
