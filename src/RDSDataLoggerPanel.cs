@@ -1581,7 +1581,7 @@ namespace SDRSharp.RDSDataLogger
 
         }
 
-        private void xxxxxxxxxxsortAF()
+        private void sortAF()
         {
             int tempAFCount;
             int tempAFCount2;
